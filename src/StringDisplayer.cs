@@ -126,8 +126,7 @@ public class StringDisplayer
 
 	public float displayFloatNumber(float numberValue, float pFontHeight, TextDirection textDir, int decimalCount)
 	{
-		// Always two decimals; decimalCount does not change the output.
-		string decimalFormat = "0.00";
+		string decimalFormat = "F" + decimalCount;
 		return displayString( numberValue.ToString( decimalFormat ), pFontHeight, textDir );
 	}
 
