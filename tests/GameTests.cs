@@ -25,7 +25,7 @@ public class GameTests
 		( (IDictionary)typeof( TimerController ).GetField( "timeoutDic", BindingFlags.NonPublic | BindingFlags.Static ).GetValue( null ) ).Clear();
 	}
 
-	public static MainController launch()
+	private static MainController launch()
 	{
 		MainController main = Play.buildScene();
 		Play.runFor( 1f / 60f );
