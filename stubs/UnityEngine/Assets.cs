@@ -24,6 +24,7 @@ namespace UnityEngine
 
 		public static void SetInt(string key, int value)
 		{
+			string path = filePath;
 			Dictionary<string, int> prefs = load();
 			prefs[key] = value;
 			List<string> lines = new List<string>();
@@ -31,8 +32,8 @@ namespace UnityEngine
 			{
 				lines.Add(pref.Key + "=" + pref.Value);
 			}
-			Directory.CreateDirectory(Path.GetDirectoryName(filePath));
-			File.WriteAllLines(filePath, lines);
+			Directory.CreateDirectory(Path.GetDirectoryName(path));
+			File.WriteAllLines(path, lines);
 		}
 
 		public static void DeleteAll()
@@ -42,9 +43,10 @@ namespace UnityEngine
 
 		private static Dictionary<string, int> load()
 		{
+			string path = filePath;
 			Dictionary<string, int> prefs = new Dictionary<string, int>();
-			if (!File.Exists(filePath)) return prefs;
-			foreach (string line in File.ReadAllLines(filePath))
+			if (!File.Exists(path)) return prefs;
+			foreach (string line in File.ReadAllLines(path))
 			{
 				string[] keyAndValue = line.Split('=');
 				prefs[keyAndValue[0]] = int.Parse(keyAndValue[1]);

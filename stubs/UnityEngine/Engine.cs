@@ -159,6 +159,8 @@ namespace UnityEngine
 	{
 		private const BindingFlags anyInstance = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
 		private bool started = false;
+		// Looked up once, at the first frame, rather than every frame.
+		private MethodInfo updateMethod;
 		private List<Coroutine> coroutines = new List<Coroutine>();
 
 		/// <summary>
@@ -183,9 +185,11 @@ namespace UnityEngine
 			if (!started)
 			{
 				started = true;
-				call("Start");
+				updateMethod = findMethod("Update");
+				MethodInfo startMethod = findMethod("Start");
+				if (startMethod != null) startMethod.Invoke(this, null);
 			}
-			call("Update");
+			if (updateMethod != null) updateMethod.Invoke(this, null);
 		}
 
 		internal void resumeCoroutines()
@@ -210,10 +214,9 @@ namespace UnityEngine
 			coroutine.waitLeft = (wait != null) ? wait.seconds : 0f;
 		}
 
-		private void call(string methodName)
+		private MethodInfo findMethod(string methodName)
 		{
-			MethodInfo method = GetType().GetMethod(methodName, anyInstance, null, Type.EmptyTypes, null);
-			if (method != null) method.Invoke(this, null);
+			return GetType().GetMethod(methodName, anyInstance, null, Type.EmptyTypes, null);
 		}
 	}
 }
