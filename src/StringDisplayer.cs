@@ -127,7 +127,7 @@ public class StringDisplayer
 	public float displayFloatNumber(float numberValue, float pFontHeight, TextDirection textDir, int decimalCount)
 	{
 		string decimalFormat = "F" + decimalCount;
-		return displayString( numberValue.ToString( decimalFormat ), pFontHeight, textDir );
+		return displayString( numberValue.ToString( decimalFormat, System.Globalization.CultureInfo.InvariantCulture ), pFontHeight, textDir );
 	}
 
 	// Display string and return its width

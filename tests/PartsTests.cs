@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -41,6 +42,11 @@ public class PartsTests
 		Assert.Equal( rightX - width * 0.5f, leftmostGlyphX( panel ), 3 );
 
 		displayer.displayFloatNumber( 3.14159f, 30f, TextDirection.right, 3 );
+		Assert.Equal( "3.142", Play.readNumber( panel ) );
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo( "de-DE" );
+		displayer.displayFloatNumber( 3.14159f, 30f, TextDirection.right, 3 );
+		CultureInfo.CurrentCulture = culture;
 		Assert.Equal( "3.142", Play.readNumber( panel ) );
 		displayer.displayFloatNumber( 3.14159f, 30f, TextDirection.right, 1 );
 		Assert.Equal( "3.1", Play.readNumber( panel ) );
