@@ -286,14 +286,14 @@ public class MainController : MonoBehaviour
 		// Element 0 is the missile row and element 1 the lowest target row; rows are 40 units
 		// apart from a -500 origin.
 		List<int> blockCoordPos = backgroundDrawer.drawRandomMap();
-		int holeLineIndex = blockCoordPos[0];
-		int missileLineIndex = blockCoordPos[1];
+		int missileLineIndex = blockCoordPos[0];
+		int targetLineIndex = blockCoordPos[1];
 
 		// missile, target posY
-		missileLineIndex += Random.Range( 0, 16 - missileLineIndex );
+		targetLineIndex += Random.Range( 0, 16 - targetLineIndex );
 
-		missileController.initMissile( -500f + 60f, holeLineIndex * 40f - 500f + 65f );
-		targetController.initTarget( 50f, 440f, missileLineIndex * 40f - 500f + 75f );
+		missileController.initMissile( -500f + 60f, missileLineIndex * 40f - 500f + 65f );
+		targetController.initTarget( 50f, 440f, targetLineIndex * 40f - 500f + 75f );
 	}
 
 	public void startButtonClicked()
