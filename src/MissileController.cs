@@ -48,20 +48,19 @@ public class MissileController : MonoBehaviour
 			isNowPropelling = false;
 		}
 
-		// Heading 90 means pointing up; yFactor and xFactor are named for their use, so cos feeds
-		// X and sin feeds Y.
+		// Heading 90 means pointing up; cos feeds X and sin feeds Y.
 		float radian = Mathf.Deg2Rad * curHeadAngle;
-		float yFactor = Mathf.Cos( radian );
-		float xFactor = Mathf.Sin( radian );
+		float xFactor = Mathf.Cos( radian );
+		float yFactor = Mathf.Sin( radian );
 		// Each axis cap scales with the heading, so pointing straight up sets the X cap to zero
 		// and thrust gives no sideways speed.
-		float maxXSpeed = Mathf.Abs( maxSpeed * yFactor );
-		float maxYSpeed = Mathf.Abs( maxSpeed * xFactor );
+		float maxXSpeed = Mathf.Abs( maxSpeed * xFactor );
+		float maxYSpeed = Mathf.Abs( maxSpeed * yFactor );
 
 		if ( isNowPropelling )
 		{
-			curXSpeed += accelSpeed * yFactor * Time.deltaTime;
-			curYSpeed += accelSpeed * xFactor * Time.deltaTime;
+			curXSpeed += accelSpeed * xFactor * Time.deltaTime;
+			curYSpeed += accelSpeed * yFactor * Time.deltaTime;
 
 			if ( curXSpeed < -maxXSpeed )
 			{
@@ -160,8 +159,8 @@ public class MissileController : MonoBehaviour
 			}
 			default:
 			{
-				float nozzlePointX = curPosX + nozzlePosY * yFactor;
-				float nozzlePointY = curPosY + nozzlePosY * xFactor;
+				float nozzlePointX = curPosX + nozzlePosY * xFactor;
+				float nozzlePointY = curPosY + nozzlePosY * yFactor;
 				// Missile nozzle offset from X axis
 				float missileAngle90 = Mathf.Deg2Rad * (curHeadAngle + 90f);
 
@@ -256,8 +255,8 @@ public class MissileController : MonoBehaviour
 			}
 			else { }
 
-			float topBottomOffsetX = missileLength * 0.5f * yFactor;
-			float topBottomOffsetY = missileLength * 0.5f * xFactor;
+			float topBottomOffsetX = missileLength * 0.5f * xFactor;
+			float topBottomOffsetY = missileLength * 0.5f * yFactor;
 			curTopPosX = curPosX + topBottomOffsetX;
 			curTopPosY = curPosY + topBottomOffsetY;
 			curBottomPosX = curPosX - topBottomOffsetX;
