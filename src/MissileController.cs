@@ -11,7 +11,7 @@ public class MissileController : MonoBehaviour
 	public FlameController flameController;
 	private readonly float maxSpeed = 400f;
 	private readonly float accelSpeed = 400f;
-	private readonly float airRegistSpeed = 20f;
+	private readonly float airResistSpeed = 20f;
 	private readonly float gravitySpeed = 200f;
 	private readonly float maxFallSpeed = 200f;
 	private readonly float rotationSpeed = 200f;
@@ -88,7 +88,7 @@ public class MissileController : MonoBehaviour
 			// speed falls at 200 units/s² down to -200.
 			if ( curXSpeed < 0 )
 			{
-				curXSpeed += airRegistSpeed * Time.deltaTime;
+				curXSpeed += airResistSpeed * Time.deltaTime;
 				if ( curXSpeed > 0 )
 				{
 					curXSpeed = 0;
@@ -96,7 +96,7 @@ public class MissileController : MonoBehaviour
 			}
 			else if ( curXSpeed > 0 )
 			{
-				curXSpeed -= airRegistSpeed * Time.deltaTime;
+				curXSpeed -= airResistSpeed * Time.deltaTime;
 				if ( curXSpeed < 0 )
 				{
 					curXSpeed = 0;
@@ -114,7 +114,7 @@ public class MissileController : MonoBehaviour
 			}
 		}
 		
-		// Roration
+		// Rotation
 		switch (curRotationDirection)
 		{
 			case RotationDirection.None:
@@ -123,7 +123,7 @@ public class MissileController : MonoBehaviour
 				// 200°/s, snapping the last step to avoid overshoot.
 				if ( !isNowPropelling && curXSpeed != 0f )
 				{
-					float degreee = rotationSpeed * Time.deltaTime;
+					float degree = rotationSpeed * Time.deltaTime;
 					float targetDegree = Mathf.Rad2Deg * Mathf.Atan2( curYSpeed, curXSpeed );
 					float deltaDegree = targetDegree - curHeadAngle;
 					// Brings the difference into -180..180 so the nose turns the short way; 350
@@ -142,17 +142,17 @@ public class MissileController : MonoBehaviour
 					{
 						// Nothing to do
 					}
-					else if ( Mathf.Abs( deltaDegree ) < degreee )
+					else if ( Mathf.Abs( deltaDegree ) < degree )
 					{
 						curHeadAngle += deltaDegree;
 					}
 					else if ( deltaDegree < 0f )
 					{
-						curHeadAngle -= degreee;
+						curHeadAngle -= degree;
 					}
 					else
 					{
-						curHeadAngle += degreee;
+						curHeadAngle += degree;
 					}
 				}
 				break;
