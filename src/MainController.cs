@@ -66,8 +66,7 @@ public class MainController : MonoBehaviour
 		}
 		set
 		{
-			int intValue = (value)?(1):(0);
-			PlayerPrefs.SetInt(isHowToPlayNoMoreKey, intValue);
+			PlayerPrefs.SetInt(isHowToPlayNoMoreKey, (value)?(1):(0));
 		}
 	}
 	private const string isHowToPlayNoMoreKey = "ihtpnmk";
@@ -136,7 +135,7 @@ public class MainController : MonoBehaviour
 		// stage handling run only once per hit.
 		missileController.hasLaunched = false;
 		curGameMissileStatus = GameMissileStatus.WaitNext;
-		accomplishedText.gameObject.SetActive( true );
+		accomplishedText.SetActive( true );
 
 		// Show start button after 2 seconds delay
 		TimerController.setTimeout( 2f, false, delegate ()
@@ -157,7 +156,7 @@ public class MainController : MonoBehaviour
 
 		missileController.hasLaunched = false;
 		curGameMissileStatus = GameMissileStatus.GameOver;
-		gameOverText.gameObject.SetActive( true );
+		gameOverText.SetActive( true );
 
 		// Show start button after 2 seconds delay
 		TimerController.setTimeout( 2f, false, delegate ()
@@ -249,7 +248,7 @@ public class MainController : MonoBehaviour
 		// shows on the next run.
 		updateBestLevelText();
 		currentLevel = 1;
-		gameOverText.gameObject.SetActive( false );
+		gameOverText.SetActive( false );
 
 		drawNewStage();
 		startGame();
@@ -258,7 +257,7 @@ public class MainController : MonoBehaviour
 	private void startNextStage()
 	{
 		currentLevel++;
-		accomplishedText.gameObject.SetActive( false );
+		accomplishedText.SetActive( false );
 
 		drawNewStage();
 		startGame();
@@ -331,7 +330,7 @@ public class MainController : MonoBehaviour
 		{
 			case GameMissileStatus.Main:
 			{
-				levelText.gameObject.SetActive( true );
+				levelText.SetActive( true );
 				showHowToPlay();
 				startGame();
 				break;

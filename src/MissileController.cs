@@ -391,6 +391,6 @@ public class MissileController : MonoBehaviour
 
 	private void setZRotation(float rotZ)
 	{
-		transform.GetComponent< RectTransform >().transform.localRotation = Quaternion.Euler ( 0, 0, rotZ );
+		transform.localRotation = Quaternion.Euler ( 0, 0, rotZ );
 	}
 }

@@ -143,13 +143,11 @@ public class StringDisplayer
 
 		float heightFactor = fontHeight / 100f;
 
-		char[] charArray = stringToDisplay.ToCharArray();
-
 		List< char > displayableChars = new List< char >();
 		float totalStringWidth = 0f;
 
 		// Calculate total width
-		foreach ( char c in charArray )
+		foreach ( char c in stringToDisplay )
 		{
 			// Characters with no glyph, such as a minus sign, are skipped and take no width.
 			if ( charSpriteDic.ContainsKey( c ) )
